@@ -1,0 +1,5 @@
+using System;
+using UnityEngine;
+
+Levels.Register();
+Device.Run(Console.In);
