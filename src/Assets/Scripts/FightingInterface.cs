@@ -73,7 +73,7 @@ public class FightingInterface : MonoBehaviour
     }
 
     public static int GetIndex(Fighter f) {
-        return 0;
+        return (int)f.Type;
     }
 
     void Spawn() {
@@ -126,7 +126,7 @@ public class FightingInterface : MonoBehaviour
         rightWinRect = new Rect(Screen.width - defaultButtonSize * 1.1f - defaultButtonSize / 4, 20 + defaultButtonSize / 2, defaultButtonSize / 4, defaultButtonSize / 4);
         attackRect = new Rect(Screen.width - defaultButtonSize * 3, Screen.height - defaultButtonSize - 10 - UserInterface.instance.bannerRect.height, defaultButtonSize, defaultButtonSize);
         blockRect = new Rect(Screen.width - defaultButtonSize * 1.5f, Screen.height - defaultButtonSize - 10 - UserInterface.instance.bannerRect.height, defaultButtonSize, defaultButtonSize);
-        secAttackRect = new Rect(Screen.width - defaultButtonSize * 1.5f, Screen.height - defaultButtonSize - 10 - UserInterface.instance.bannerRect.height, defaultButtonSize, defaultButtonSize);
+        secAttackRect = new Rect(Screen.width - defaultButtonSize * 1.5f, Screen.height - defaultButtonSize * 2 - 10 - UserInterface.instance.bannerRect.height, defaultButtonSize, defaultButtonSize);
         forwardRect = new Rect(defaultButtonSize * 3, Screen.height - defaultButtonSize - 10 - UserInterface.instance.bannerRect.height, defaultButtonSize, defaultButtonSize); 
         backwardRect = new Rect(defaultButtonSize, Screen.height - defaultButtonSize - 10 - UserInterface.instance.bannerRect.height, defaultButtonSize, defaultButtonSize);
         jumpRect = new Rect(defaultButtonSize * 2, Screen.height - defaultButtonSize * 2 - 10 - UserInterface.instance.bannerRect.height, defaultButtonSize, defaultButtonSize);
