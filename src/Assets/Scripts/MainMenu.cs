@@ -56,6 +56,7 @@ public class MainMenu : MonoBehaviour
 
     void Awake()
     {
+        Time.timeScale = 1;
         if (LockedLevels)
         {
             InitProgress();
