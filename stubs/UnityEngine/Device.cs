@@ -12,15 +12,15 @@ namespace UnityEngine
     {
         public static readonly Dictionary<int, Action> Levels = new Dictionary<int, Action>();
         public static TextWriter Out = Console.Out;
-        public static int FrameCount;
+        static int frameCount;
         public static bool Quitting;
         internal static int NextLevel = -1;
         internal static readonly List<GameObject> Scene = new List<GameObject>();
         static readonly List<(string Kind, string Name, Rect Rect)> shown = new List<(string, string, Rect)>();
 
-        public static void Print(string line)
+        internal static void Print(string line)
         {
-            Out.WriteLine("[frame " + FrameCount + "] " + line);
+            Out.WriteLine("[frame " + frameCount + "] " + line);
         }
 
         public static GameObject Prefab(string name)
@@ -46,7 +46,7 @@ namespace UnityEngine
 
         public static void Frame(KeyCode[] keys = null, Vector2? mouse = null, bool click = false, Touch[] touches = null)
         {
-            FrameCount++;
+            frameCount++;
             Input.lastKeys = Input.keys;
             Input.keys = keys ?? new KeyCode[0];
             Input.mouse = mouse;

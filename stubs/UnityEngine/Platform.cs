@@ -109,7 +109,7 @@ namespace UnityEngine
         internal static Vector2? mouse;
         internal static bool click;
 
-        public static Touch[] touches { get; internal set; }
+        public static Touch[] touches { get; internal set; } = new Touch[0];
 
         public static bool GetKey(KeyCode key)
         {
