@@ -66,7 +66,7 @@ namespace UnityEngine
             {
                 Send(c, "Update");
             }
-            foreach (var c in now.Where(c => !c.destroyed && !c.gameObject.destroyed))
+            foreach (var c in now.Where(Alive))
             {
                 c.Tick();
             }
@@ -189,7 +189,12 @@ namespace UnityEngine
 
         static bool Active(MonoBehaviour script)
         {
-            return script.enabled && !script.destroyed && !script.gameObject.destroyed;
+            return script.enabled && Alive(script);
+        }
+
+        static bool Alive(Component c)
+        {
+            return !c.destroyed && !c.gameObject.destroyed;
         }
 
         static Vector2? Centre(string texture)
