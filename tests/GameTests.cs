@@ -213,7 +213,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ARoundOutOfTimeWithEqualHealthIsADraw()
+    public void ARoundOutOfTimeGoesToTheHealthierFighterOrIsADraw()
     {
         var f = Fight(false);
         FightingInterface.Instance.RoundTime = 1;
@@ -221,6 +221,11 @@ public class GameTests
         Device.Frames(70);
         Assert.Equal(1, FightingInterface.Instance.Draws);
         Assert.NotNull(GameObject.Find("EndMessageDraw(Clone)"));
+        Device.Frames(200);
+        Device.Frames(70);
+        Assert.Equal(1, FightingInterface.Instance.Wins);
+        Assert.NotNull(GameObject.Find("EndMessageWin(Clone)"));
+        Assert.Contains("play Win", printed.ToString());
     }
 
     [Fact]
@@ -228,10 +233,10 @@ public class GameTests
     {
         Rounds(Fight(false)[1], 2);
         Assert.True(Shows("NextLevelButton"));
-        Assert.Contains(Device.Display(), l => l.Contains("\"You win!\""));
+        Assert.Contains(Device.Display(), l => l.EndsWith("text \"You win!\""));
         Rounds(Fight(false)[0], 2);
         Assert.True(Shows("RestartButton") && !Shows("NextLevelButton"));
-        Assert.Contains(Device.Display(), l => l.Contains("\"Game over\""));
+        Assert.Contains(Device.Display(), l => l.EndsWith("text \"Game over\""));
     }
 
     [Fact]

@@ -173,8 +173,13 @@ namespace UnityEngine
             }
         }
 
+        // A texture covers what the frame drew before it inside its rect.
         internal static void Show(string kind, string name, Rect rect)
         {
+            if (kind == "Texture")
+            {
+                shown.RemoveAll(s => s.Rect.x >= rect.x && s.Rect.y >= rect.y && s.Rect.x + s.Rect.width <= rect.x + rect.width && s.Rect.y + s.Rect.height <= rect.y + rect.height);
+            }
             shown.Add((kind, name, rect));
         }
 

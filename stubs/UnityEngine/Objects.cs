@@ -208,7 +208,7 @@ namespace UnityEngine
 
         public void RotateAroundLocal(Vector3 axis, float angle)
         {
-            rotation = Quaternion.AngleAxis(angle * 180 / (float)Math.PI, axis) * rotation;
+            rotation = rotation * Quaternion.AngleAxis(angle * 180 / (float)Math.PI, axis);
         }
     }
 

@@ -22,7 +22,7 @@ public class CameraRotator : MonoBehaviour
         {
             return;
         }
-        Vector3 s = new Vector3(0, 0, 1);
+        Vector3 s = new Vector3(1, 0, 0);
         switch (mode)
         {
             case 1: transform.RotateAroundLocal(s, -Speed * Time.deltaTime);

@@ -306,7 +306,7 @@ public class FightingInterface : MonoBehaviour
             }
             else
             {
-                if (!Fighters[1].Active)
+                if (Fighters[0].Health > Fighters[1].Health)
                 {
 
                     GUIText ending = Instantiate(EndMessageWin) as GUIText;
@@ -316,7 +316,7 @@ public class FightingInterface : MonoBehaviour
                     }
                     SoundPlayer.PlaySound(WinSound, false);
                 }
-                else if (!Fighters[0].Active)
+                else if (Fighters[0].Health < Fighters[1].Health)
                 {
                     GUIText ending = Instantiate(EndMessageLoose) as GUIText;
                     if (Application.systemLanguage != SystemLanguage.Russian)

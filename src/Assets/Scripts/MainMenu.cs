@@ -252,6 +252,7 @@ public class MainMenu : MonoBehaviour
 
     void OnGUI()
     {
+        DrawBackground();
         if (IsOptionsWidowActive)
         {
             DrawOptions();
@@ -264,7 +265,6 @@ public class MainMenu : MonoBehaviour
         {
             DrawStartMenu();
         }
-        DrawBackground();
     }
 
     bool GetMusicButton()

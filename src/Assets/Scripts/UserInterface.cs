@@ -188,8 +188,11 @@ public class UserInterface : MonoBehaviour
         }
         
         Time.timeScale = WinTimeScale;
-        youWinTitle = (Instantiate(youWin));
-        ((GUIText)youWinTitle).color = text_style.normal.textColor;
+        if (youWinTitle == null)
+        {
+            youWinTitle = (Instantiate(youWin));
+            ((GUIText)youWinTitle).color = text_style.normal.textColor;
+        }
 
         if (GUI.Button(centerLeftButton, MenuButton, new GUIStyle()))
         {
@@ -211,12 +214,15 @@ public class UserInterface : MonoBehaviour
     void OnGameOver()
     {
         Time.timeScale = GameOverTimeScale;
-        gameOverTitle = (Instantiate(gameOver));
-        ((GUIText)gameOverTitle).color = text_style.normal.textColor;
-
-        if (ShowOldScores)
+        if (gameOverTitle == null)
         {
-            ((GUIText)gameOverTitle).text += "\n (Record: " + OldScores + ")";
+            gameOverTitle = (Instantiate(gameOver));
+            ((GUIText)gameOverTitle).color = text_style.normal.textColor;
+
+            if (ShowOldScores)
+            {
+                ((GUIText)gameOverTitle).text += "\n (Record: " + OldScores + ")";
+            }
         }
 
         if (GUI.Button(centerLeftButton, MenuButton, new GUIStyle()))
