@@ -221,8 +221,7 @@ public class GameTests
         Device.Frames(70);
         Assert.Equal(1, FightingInterface.Instance.Draws);
         Assert.NotNull(GameObject.Find("EndMessageDraw(Clone)"));
-        Device.Frames(200);
-        Device.Frames(70);
+        Device.Frames(270);
         Assert.Equal(1, FightingInterface.Instance.Wins);
         Assert.NotNull(GameObject.Find("EndMessageWin(Clone)"));
         Assert.Contains("play Win", printed.ToString());
