@@ -22,16 +22,16 @@ public class CameraRotator : MonoBehaviour
         {
             return;
         }
-        Vector3 s = new Vector3(1, 0, 0);
+        Vector3 axis = new Vector3(1, 0, 0);
         switch (mode)
         {
-            case 1: transform.RotateAroundLocal(s, -Speed * Time.deltaTime);
+            case 1: transform.RotateAroundLocal(axis, -Speed * Time.deltaTime);
                 if (transform.rotation.eulerAngles.x < 360 - Angle)
                 {
                     mode = 2;
                 }
                 break;
-            case 2: transform.RotateAroundLocal(s, Speed * Time.deltaTime);
+            case 2: transform.RotateAroundLocal(axis, Speed * Time.deltaTime);
                 if (transform.rotation.eulerAngles.x < 180)
                 {
                     if (transform.rotation.eulerAngles.x > Angle)
@@ -45,7 +45,7 @@ public class CameraRotator : MonoBehaviour
                 {
                     if (transform.rotation.eulerAngles.x < 180)
                     {
-                        transform.RotateAroundLocal(s, -Speed * Time.deltaTime);
+                        transform.RotateAroundLocal(axis, -Speed * Time.deltaTime);
                         
                     }
                     else
