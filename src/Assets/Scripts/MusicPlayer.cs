@@ -28,8 +28,7 @@ public class MusicPlayer : MonoBehaviour
 
         foreach (Object item in tracks)
         {
-            AudioClip item2 = (AudioClip)item;
-            sounds.Add(item2);
+            sounds.Add((AudioClip)item);
         }
     }
 

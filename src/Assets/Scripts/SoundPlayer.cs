@@ -28,8 +28,8 @@ public class SoundPlayer : MonoBehaviour
         Object[] sounds = Resources.LoadAll("Sounds");
         foreach (Object item in sounds)
         {
-            AudioClip item2 = (AudioClip)item;
-            SoundPlayer.sounds.Add(item2.name, item2);
+            AudioClip clip = (AudioClip)item;
+            SoundPlayer.sounds.Add(clip.name, clip);
         }
     }
 
