@@ -190,7 +190,7 @@ public class UserInterface : MonoBehaviour
         Time.timeScale = WinTimeScale;
         if (youWinTitle == null)
         {
-            youWinTitle = (Instantiate(youWin));
+            youWinTitle = Instantiate(youWin);
             ((GUIText)youWinTitle).color = text_style.normal.textColor;
         }
 
@@ -216,7 +216,7 @@ public class UserInterface : MonoBehaviour
         Time.timeScale = GameOverTimeScale;
         if (gameOverTitle == null)
         {
-            gameOverTitle = (Instantiate(gameOver));
+            gameOverTitle = Instantiate(gameOver);
             ((GUIText)gameOverTitle).color = text_style.normal.textColor;
 
             if (ShowOldScores)
