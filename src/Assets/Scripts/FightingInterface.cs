@@ -161,8 +161,7 @@ public class FightingInterface : MonoBehaviour
             {
             }
         }
-        Transform t = Camera.main.transform;
-        t.position += new Vector3(0,0, Fighters[0].transform.position.z - Camera.main.transform.position.z);
+        Camera.main.transform.position += new Vector3(0,0, Fighters[0].transform.position.z - Camera.main.transform.position.z);
 
         if (roundEnd)
         {
